@@ -153,6 +153,7 @@ namespace GALREVAN.Dictionary.CarBrands.Client
             // Cleared every time so credentials from a previous application are never reused when
             // the new settings hold none.
             Client.DefaultRequestHeaders.Remove("Authorization");
+            Client.DefaultRequestHeaders.Remove("X-PublicKey");
 
             // By priority (APIKey, BasicAuthKey, PublicKey)
             if (!string.IsNullOrEmpty(settings.APIKey))
@@ -161,9 +162,6 @@ namespace GALREVAN.Dictionary.CarBrands.Client
                 Client.DefaultRequestHeaders.Add("Authorization", $"{settings.BasicAuthKey}");
             else if (!string.IsNullOrEmpty(settings.PublicKey))
             {
-                // X-PublicKey is only removed in this branch, so a value left by an earlier
-                // public-key application stays when another branch runs.
-                Client.DefaultRequestHeaders.Remove("X-PublicKey");
                 Client.DefaultRequestHeaders.Add("X-PublicKey", $"{settings.PublicKey}");
 
                 // Only the public key gets the "Bearer " prefix; API and basic keys are sent
