@@ -157,12 +157,12 @@ namespace GALREVAN.Dictionary.CarBrands.Client
 
             // By priority (APIKey, BasicAuthKey, PublicKey)
             if (!string.IsNullOrEmpty(settings.APIKey))
-                Client.DefaultRequestHeaders.Add("Authorization", $"{settings.APIKey}");
+                Client.DefaultRequestHeaders.Add("Authorization", settings.APIKey);
             else if (!string.IsNullOrEmpty(settings.BasicAuthKey))
-                Client.DefaultRequestHeaders.Add("Authorization", $"{settings.BasicAuthKey}");
+                Client.DefaultRequestHeaders.Add("Authorization", settings.BasicAuthKey);
             else if (!string.IsNullOrEmpty(settings.PublicKey))
             {
-                Client.DefaultRequestHeaders.Add("X-PublicKey", $"{settings.PublicKey}");
+                Client.DefaultRequestHeaders.Add("X-PublicKey", settings.PublicKey);
 
                 // Only the public key gets the "Bearer " prefix; API and basic keys are sent
                 // exactly as stored.
